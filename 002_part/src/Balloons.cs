@@ -1,0 +1,47 @@
+using System.Disposables;
+using UnityEngine;
+using Brilerex.Collections;
+
+public class Balloons : MonoBehaviour
+{
+    private CompositeDisposable _subscriptions;
+
+    #region Event Functions
+    private void Awake()
+    {
+    }
+
+    /// <summary>
+    /// A new composite is made on each enable because OnDisable disposes the previous one.
+    /// </summary>
+    private void OnEnable()
+    {
+        _subscriptions = new CompositeDisposable();
+    }
+
+    private void OnDisable()
+    {
+        _subscriptions.Dispose();
+    }
+
+    // Use this for initialization.
+    private void Start()
+    {
+    }
+
+    // Update event - called immediately prior to every frame.
+    private void Update()
+    {
+    }
+
+    // LateUpdate event - called immediately after every frame.
+    private void LateUpdate()
+    {
+    }
+
+    // FixedUpdate event - called immediately before every physics update.
+    private void FixedUpdate()
+    {
+    }
+    #endregion Event Functions
+}

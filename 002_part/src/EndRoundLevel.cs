@@ -1,0 +1,131 @@
+using System;
+using UnityEngine;
+using System.Disposables;
+using System.Linq;
+using Brilerex.Collections;
+
+public class EndRoundLevel : MonoBehaviour
+{
+    private CompositeDisposable _subscriptions;
+    public GameObject roundPopup;
+    public AudioSource tada;
+
+    #region Event Functions
+    private void Awake()
+    {
+    }
+
+    private void OnEnable()
+    {
+        _subscriptions = new CompositeDisposable();
+    }
+
+    private void OnDisable()
+    {
+        _subscriptions.Dispose();
+    }
+
+    // Use this for initialization.
+    private void Start()
+    {
+        // Start replaces the OnEnable composite with one holding the command subscription.
+        // OnDisable disposes whichever composite is current.
+        _subscriptions = new CompositeDisposable()
+        {
+            Game.Commands
+            .Where(sb => (GameState)sb.Item1 == GameState.EndRoundLevel)
+            .Subscribe(sb =>
+            {
+                string loc = sb.Item2;
+
+                switch (loc)
+                {
+                    case "LoadRound":
+                        NextRoundOrWin();
+                        break;
+                    default:
+                        break;
+                }
+            })
+        };
+        ShowStats();
+        if (tada != null) tada.Play();
+    }
+
+    // Update event - called immediately prior to every frame.
+    private void Update()
+    {
+    }
+
+    // LateUpdate event - called immediately after every frame.
+    private void LateUpdate()
+    {
+    }
+
+    // FixedUpdate event - called immediately before every physics update.
+    private void FixedUpdate()
+    {
+    }
+    #endregion Event Functions
+
+    private void ShowStats()
+    {
+        int maxScore = Game.Player.MaxRoundScore;
+        int passwordBonus = Rules.CalculatePasswordBonus(maxScore);
+        // One point per unspent dart, so 7 darts left adds 7.
+        int unspentBonus = (int)Game.Player.Darts*1;
+
+        // Both bonuses go into GameScore once, because ShowStats runs only from Start.
+        Game.Player.GameScore += passwordBonus;
+        Game.Player.GameScore += unspentBonus;
+
+        // Achievement 05 is granted when no SeedDerivations value is false, which includes an
+        // empty map.
+        if (Game.Player.SeedDerivations.Values.Contains(false) == false)
+        {
+            Game.Player.Achievement05 = true;
+            Util.Trace("Ach 05!", "Bookworm");
+        }
+
+        int roundScore = (int)Game.Player.RoundScore;
+
+        // results are formatted (ipod _DialogResults.png)
+        string text = Extensions.Fmt(
+            "\n" +
+            "Round Score:\n" +
+            "Password Bonus:\n" +
+            "Unused Darts Bonus:\n" +
+            "-----------------------------\n" +
+            "Total: {0}\n", roundScore+passwordBonus+unspentBonus
+            );
+        string text2 = Extensions.Fmt(
+            "\n" +
+            "{0}\n{1}\n{2}\n", roundScore, passwordBonus, unspentBonus
+            );
+        GameObject go = Instantiate(roundPopup) as GameObject;
+        if (go != null)
+        {
+            var s = go.GetComponent<PopupEnd>();
+            s.col1.text = text;
+            s.col2.text = text2;
+        }
+    }
+
+    /// <summary>
+    /// NextRound has to run before "level" reloads, so that the reloaded scene starts the next
+    /// round.
+    /// </summary>
+    private static void NextRoundOrWin()
+    {
+        bool p = Game.Player.IsNext();
+        if (p)
+        {
+            Game.Player.NextRound();
+            Application.LoadLevel("level");
+        }
+        else
+        {
+            Application.LoadLevel("endwin");
+        }
+    }
+}

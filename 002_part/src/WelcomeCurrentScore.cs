@@ -1,0 +1,41 @@
+using UnityEngine;
+using System;
+using System.Disposables;
+using Yarx;
+using Yarx.Collections;
+
+[RequireComponent(typeof(TextMesh))]
+public class WelcomeCurrentScore : MonoBehaviour
+{
+	CompositeDisposable _subscriptions;
+	public double gameScore;
+	public TextMesh textMesh;
+
+	void Awake()
+	{
+		textMesh = transform.GetComponent<TextMesh>();
+	}
+	
+	void OnEnable()
+	{
+		_subscriptions = new CompositeDisposable();
+	}
+
+	void OnDisable()
+	{
+		_subscriptions.Dispose();
+	}
+
+	void Update()
+	{
+		if(G.Player != null)
+		{
+			// Rewrites only on change; the fraction is rounded up, so 10.2 shows as 11.
+			if(G.Player.GameScore != gameScore)
+			{
+				gameScore = G.Player.GameScore;
+				textMesh.text = "Score: {0}".Fmt((int)Math.Ceiling(gameScore));
+			}
+		}
+	}
+}
