@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using UnityEngine;
-using Yarx.Collections;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-using System.Joins;
+using System.Reactive.Joins;
 
 public class GameManager : MonoBehaviourStaticObject<GameManager>
 {
@@ -66,7 +67,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 
 
 	// CODE BEGINS
-    public static readonly MutableDisposable NewGameSubscription = new MutableDisposable();
+    public static readonly SerialDisposable NewGameSubscription = new SerialDisposable();
     public static IObservable<string> Username { get { return _username.AsObservable(); } }
     public static IObservable<Tuple<GameState, string>> Commands { get { return _outerCommands.AsObservable(); } }
 
@@ -412,12 +413,14 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 									   DeleteSelectedSlot();
 									   UpdatePlayersList();
 									   // Deleting the last profile can't return to a manager list
-									   // that is now empty, so it restarts at PreGame with empty
-									   // stacks.
+									   // that is now empty, so the new-player prompt comes up on
+									   // empty stacks.
 									   if (_players.Count == 0)
 									   {
 										   ClearUIStacks();
-										   return GameState.PreGame;
+										   _inputPopup.Username = string.Empty;
+										   Push(()=>_inputPopup.OnGUI(NewPlayerHeader, NewPlayerText));
+										   return GameState.NamePlayer;
 									   }
 									   return Pop();
 
@@ -505,7 +508,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 					);
 
 		// a master stream, that runs and runs in an infinite loop controlled by the state machine
-		var statestream = Observable.Join(
+		var statestream = Observable.When(
 								plan_pregame,
 								plan_name,
 								plan_rename_player,
@@ -617,26 +620,25 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
         var player = new PlayerState { Nickname = username };
         if (_players.Count < MaxSaves)
         {
+            player.SaveIndex = FreeSlot.SlotToFirstIndex();
             _players.Add(player);
             _activePlayerIndex = _players.Count - 1;
         }
         else if (_players.Count >= MaxSaves)
         {
             // With all five slots full, the smallest profile by PlayerState's ordering is evicted
-            // and both of its save keys are deleted before the new player takes its list position.
+            // and both of its save keys are deleted before the new player takes its list position
+            // and its slot.
             var oldPlayer = _players.Min();
             var slot = oldPlayer.SaveIndex;
             var delslot = slot.FlipOdd();
             SaveState<PlayerState>.DeleteState(slot.ToString());
             SaveState<PlayerState>.DeleteState(delslot.ToString());
             var oldIndex = _players.IndexOf(oldPlayer);
+            player.SaveIndex = (slot / 2).SlotToFirstIndex();
             _players[oldIndex] = player;
             _activePlayerIndex = oldIndex;
         }
-
-        // This stores the list position as SaveIndex, not the slot's key 2s, so its slot
-        // (SaveIndex / 2) can differ from the evicted or free slot.
-        player.SaveIndex = _activePlayerIndex;
 
         _gameStates.OnNext(GameState.PreGame);
     }
@@ -681,9 +683,8 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
         _players.Remove(player);
 
         // The active index is shifted so it still points at the same profile after removal. If the
-        // active profile itself was deleted, it moves to the previous entry, or to -1 when it was
-        // first.
-        if (_activePlayerIndex >= _managerWindow.Index)
+        // active profile itself was deleted, it moves to the previous entry, or stays on the first.
+        if (_activePlayerIndex >= _managerWindow.Index && _activePlayerIndex > 0)
             _activePlayerIndex--;
 
         // The selection moves up one so it stays inside the shortened list. At 0 it stays put.

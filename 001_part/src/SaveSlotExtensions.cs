@@ -1,5 +1,4 @@
 using System;
-using Yarx.Collections;
 
 public static class SaveSlotExtensions
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using System.Disposables;
+using System.Reactive.Disposables;
 
 public class AnimateMainMenu : MonoBehaviour
 {

@@ -1,6 +1,5 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
-using Brilerex.Collections;
 
 /// <summary>
 /// Unity adds a MeshFilter automatically when this component is attached.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System;
-using Brilerex.Collections;
 
 public class Balloon : MonoBehaviour
 {
@@ -75,7 +75,7 @@ public class Balloon : MonoBehaviour
         var clear = new Color(1, 1, 1, 0);
 
         {
-            var s = new MutableDisposable();
+            var s = new SerialDisposable();
             _subscriptions.Add(s);
 
             s.Disposable =
@@ -92,7 +92,7 @@ public class Balloon : MonoBehaviour
         }
         
         {
-            var s = new MutableDisposable();
+            var s = new SerialDisposable();
             _subscriptions.Add(s);
 
             s.Disposable =

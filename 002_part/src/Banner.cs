@@ -1,6 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Brilerex.Collections;
+using System.Reactive.Disposables;
 
 public class Banner : MonoBehaviour
 {

@@ -1,8 +1,8 @@
 using System;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using UnityEngine;
 using System.Collections.Generic;
-using Brilerex.Collections;
 
 public class BucketFx : MonoBehaviour
 {
@@ -25,12 +25,12 @@ public class BucketFx : MonoBehaviour
     }
     #endregion Event Functions
 
-    public void AddOne(int n)
+    public void AddOne(int n = 1)
     {
         DoFx(n, addSound, addOne);
     }
 
-    public void RemoveOne(int n)
+    public void RemoveOne(int n = 1)
     {
         DoFx(n, removeSound, removeOne);
     }
@@ -45,7 +45,7 @@ public class BucketFx : MonoBehaviour
             // This is a per-iteration copy. A for-loop variable is shared by every lambda, so
             // without it all bursts would see the final count.
             int i = ii;
-            var s = new MutableDisposable();
+            var s = new SerialDisposable();
             _subscriptions.Add(s);
 
             s.Disposable =

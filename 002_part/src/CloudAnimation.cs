@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using System.Disposables;
-using Brilerex.Collections;
+using System.Reactive.Disposables;
 
 public class CloudAnimation : MonoBehaviour
 {

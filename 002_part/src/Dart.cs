@@ -1,7 +1,7 @@
 using System;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using UnityEngine;
-using Brilerex.Collections;
 
 [RequireComponent(typeof (MeshFilter))]
 [RequireComponent(typeof (Rigidbody))]
@@ -74,7 +74,7 @@ public class Dart : MonoBehaviour
     {
         if (_animated) return;
         Mesh mesh = transform.GetComponent<MeshFilter>().mesh;
-        var s = new MutableDisposable();
+        var s = new SerialDisposable();
         _subscriptions.Add(s);
 
         if (ok)
@@ -102,7 +102,7 @@ public class Dart : MonoBehaviour
                 .AnimateBack(TimeSpan.FromSeconds(0.3))
                 .Subscribe(t => Util2D.SetTint(mesh, new Color(1, 1, 1, t > minalphaSlow ? t : minalphaSlow))));
 
-            var s1 = new MutableDisposable();
+            var s1 = new SerialDisposable();
             _subscriptions.Add(s1);
 
             transform.rigidbody.useGravity = true;

@@ -1,6 +1,5 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
-using Brilerex.Collections;
 
 public class EndLose : MonoBehaviour
 {
@@ -22,7 +21,7 @@ public class EndLose : MonoBehaviour
     {
         _subscriptions.Dispose();
         // Every disable of this object, scene unload included, posts MainMenu.
-        Game.PostButton("MainMenu");
+        GameManager.PostButton("MainMenu");
     }
 
     // Use this for initialization.
@@ -36,9 +35,9 @@ public class EndLose : MonoBehaviour
     private void ShowStats()
     {
         // The best score is kept before NewGame is called, so the game just lost still counts.
-        if (Game.Player.GameScore > Game.Player.BestGameScore) Game.Player.BestGameScore = Game.Player.GameScore;
+        if (GameManager.Player.GameScore > GameManager.Player.BestGameScore) GameManager.Player.BestGameScore = GameManager.Player.GameScore;
 
-        Game.Player.NewGame();
+        GameManager.Player.NewGame();
 
         // results are formatted (ipod _DialogResults.png)
         string text = 

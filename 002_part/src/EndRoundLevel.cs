@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Linq;
-using Brilerex.Collections;
 
 public class EndRoundLevel : MonoBehaviour
 {
@@ -32,8 +32,8 @@ public class EndRoundLevel : MonoBehaviour
         // OnDisable disposes whichever composite is current.
         _subscriptions = new CompositeDisposable()
         {
-            Game.Commands
-            .Where(sb => (GameState)sb.Item1 == GameState.EndRoundLevel)
+            GameManager.Commands
+            .Where(sb => (GameState)sb.Item1 == GameState.PlayGame)
             .Subscribe(sb =>
             {
                 string loc = sb.Item2;
@@ -70,24 +70,24 @@ public class EndRoundLevel : MonoBehaviour
 
     private void ShowStats()
     {
-        int maxScore = Game.Player.MaxRoundScore;
+        int maxScore = GameManager.Player.MaxRoundScore;
         int passwordBonus = Rules.CalculatePasswordBonus(maxScore);
         // One point per unspent dart, so 7 darts left adds 7.
-        int unspentBonus = (int)Game.Player.Darts*1;
+        int unspentBonus = (int)GameManager.Player.Darts*1;
 
         // Both bonuses go into GameScore once, because ShowStats runs only from Start.
-        Game.Player.GameScore += passwordBonus;
-        Game.Player.GameScore += unspentBonus;
+        GameManager.Player.GameScore += passwordBonus;
+        GameManager.Player.GameScore += unspentBonus;
 
         // Achievement 05 is granted when no SeedDerivations value is false, which includes an
         // empty map.
-        if (Game.Player.SeedDerivations.Values.Contains(false) == false)
+        if (GameManager.Player.SeedDerivations.Values.Contains(false) == false)
         {
-            Game.Player.Achievement05 = true;
+            GameManager.Player.Achievement05 = true;
             Util.Trace("Ach 05!", "Bookworm");
         }
 
-        int roundScore = (int)Game.Player.RoundScore;
+        int roundScore = (int)GameManager.Player.RoundScore;
 
         // results are formatted (ipod _DialogResults.png)
         string text = Extensions.Fmt(
@@ -117,10 +117,10 @@ public class EndRoundLevel : MonoBehaviour
     /// </summary>
     private static void NextRoundOrWin()
     {
-        bool p = Game.Player.IsNext();
+        bool p = GameManager.Player.IsNext();
         if (p)
         {
-            Game.Player.NextRound();
+            GameManager.Player.NextRound();
             Application.LoadLevel("level");
         }
         else

@@ -1,6 +1,5 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
-using Brilerex.Collections;
 
 public class EndWin : MonoBehaviour
 {
@@ -22,7 +21,7 @@ public class EndWin : MonoBehaviour
     {
         _subscriptions.Dispose();
         // Every disable of this object, scene unload included, posts MainMenu.
-        Game.PostButton("MainMenu");
+        GameManager.PostButton("MainMenu");
     }
 
     // Use this for initialization.
@@ -58,22 +57,22 @@ public class EndWin : MonoBehaviour
     {
         // Read before the bonuses are added, so the popup shows the base score, and its total is
         // base plus bonuses.
-        int gameScore = (int) Game.Player.GameScore;
+        int gameScore = (int) GameManager.Player.GameScore;
         // Each hint is worth 50 and each golden dart 10, so 2 hints and 3 golden darts add 100 +
         // 30.
-        int hintBonus = 50*(int) Game.Player.Hints;
-        int goldBonus = 10*(int) Game.Player.GoldenDarts;
+        int hintBonus = 50*(int) GameManager.Player.Hints;
+        int goldBonus = 10*(int) GameManager.Player.GoldenDarts;
 
         // Set on every win.
-        Game.Player.Achievement01 = 1;
+        GameManager.Player.Achievement01 = 1;
 
-        Game.Player.GameScore += goldBonus;
-        Game.Player.GameScore += hintBonus;
+        GameManager.Player.GameScore += goldBonus;
+        GameManager.Player.GameScore += hintBonus;
 
         // The best score is updated after the bonuses and before NewGame.
-        if (Game.Player.GameScore > Game.Player.BestGameScore) Game.Player.BestGameScore = Game.Player.GameScore;
+        if (GameManager.Player.GameScore > GameManager.Player.BestGameScore) GameManager.Player.BestGameScore = GameManager.Player.GameScore;
 
-        Game.Player.NewGame();
+        GameManager.Player.NewGame();
 
         // results are formatted (ipod _DialogResults.png)
         string text = Extensions.Fmt(

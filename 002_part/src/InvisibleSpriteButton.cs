@@ -1,6 +1,5 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
-using Brilerex.Collections;
 
 /// <summary>
 /// A collider is needed for Unity to send the OnMouse events.
@@ -33,7 +32,7 @@ public class InvisibleSpriteButton : MonoBehaviour
         if (enabled)
         {
             SetLook(down);
-            Game.PostButton(button);
+            GameManager.PostButton(button);
         }
     }
 

@@ -1,6 +1,5 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
-using Brilerex.Collections;
 
 [RequireComponent(typeof(Mesh))]
 public class LetterMeshScript : MonoBehaviour

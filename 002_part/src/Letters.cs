@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Linq;
 using UnityEngine;
 
@@ -60,7 +61,7 @@ public class Letters : MonoBehaviour
 
     private void Awake()
     {
-        seedWord = G.Player.Seed;
+        seedWord = GameManager.Player.Seed;
         _seedN = seedWord.LengthQu();
         // Only six- and seven-letter seeds have scene objects; the seventh letter and shelf cell
         // are hidden for six.
@@ -113,29 +114,29 @@ public class Letters : MonoBehaviour
         if (nGold > 0)
         {
             // reconcile stock returning to shelf
-            G.Player.GoldenDarts += nGold;
+            GameManager.Player.GoldenDarts += nGold;
         }
 
         int nRegular = (from dk in _shelfDarts where dk == DartKind.Green select dk).Count();
         if (nRegular > 0)
         {
             // reconcile stock returning to shelf
-            G.Player.Darts += nRegular;
+            GameManager.Player.Darts += nRegular;
         }
 
         // Disposing before saving stops command and key handlers from touching player state during
         // the save.
         _subscriptions.Dispose();
 
-        Util.Trace(G.Player.Nickname, "Saving: ");
-        RareGExtensions.GEx.SavePlayer(G.Player);
+        Util.Trace(GameManager.Player.Nickname, "Saving: ");
+        SaveSlotExtensions.SavePlayer(GameManager.Player);
     }
 
     private void OnEnable()
     {
         _subscriptions = new CompositeDisposable(
-            G.Commands
-                .Where(sb => sb.Item1 == GameState.Letters)
+            GameManager.Commands
+                .Where(sb => sb.Item1 == GameState.PlayGame)
                 .Subscribe(sb =>
                 {
                     switch (sb.Item2)
@@ -186,7 +187,7 @@ public class Letters : MonoBehaviour
                         {
                             if (fireScript.IsEnabled())
                             {
-                                G.PostButton("Fire");
+                                GameManager.PostButton("Fire");
                             }
                         }
                         else if (ev.keyCode == KeyCode.Backspace && shelfLetters != null)
@@ -325,7 +326,7 @@ public class Letters : MonoBehaviour
 
     private void Start()
     {
-        allWords = G.Player.GetSortedDerivations().ToArray();
+        allWords = GameManager.Player.GetSortedDerivations().ToArray();
 
         // make a custom DAWG
         _smallDawg = DawgUtil.DawgFromArray(allWords);
@@ -334,7 +335,7 @@ public class Letters : MonoBehaviour
         var haystack = Array.FindAll(allWords, x => x != seedWord);
         _maxScore = haystack.Aggregate(0, (seed, w) => seed + 5 * w.ScrabbleValue());
 
-        G.Player.MaxRoundScore = _maxScore;
+        GameManager.Player.MaxRoundScore = _maxScore;
         // Example: a maximum of 300 gives a hint every 150 points for six letters and every 100
         // for seven.
         _hintStep = _maxScore / (_seedN == 6 ? 2 : 3);
@@ -367,7 +368,7 @@ public class Letters : MonoBehaviour
 
         // Hints stop at one fewer than the seed length, so hints alone never reveal the whole
         // password.
-        if (G.Player.Hints >= 1 && G.Player.HintUsed < _seedN - 1)
+        if (GameManager.Player.Hints >= 1 && GameManager.Player.HintUsed < _seedN - 1)
         {
             hint.Enable();
         }
@@ -379,12 +380,12 @@ public class Letters : MonoBehaviour
 
     void UseHint()
     {
-        if (G.Player.Hints < 1) return; // shouldn't occur
+        if (GameManager.Player.Hints < 1) return; // shouldn't occur
 
-        if (G.Player.GotPassword) return;
+        if (GameManager.Player.GotPassword) return;
 
         var hintCands = new List<int>();
-        var pp = G.Player.PassParts;
+        var pp = GameManager.Player.PassParts;
         // The last password part is never a candidate, so a hint cannot reveal it.
         for (int i = 0; i < pp.Length-1; i++)
         {
@@ -394,8 +395,8 @@ public class Letters : MonoBehaviour
         // spent.
         if (hintCands.Count > 0)
         {
-            G.Player.Hints--;
-            G.Player.HintUsed++;
+            GameManager.Player.Hints--;
+            GameManager.Player.HintUsed++;
             hintFx.RemoveOne();
             var pick = hintCands.Shuffle();
             var p = pick[0];
@@ -408,15 +409,15 @@ public class Letters : MonoBehaviour
     {
         // assume shelf is not full
 
-        if (G.Player.Darts > 0)
+        if (GameManager.Player.Darts > 0)
         {
-            G.Player.Darts--;
+            GameManager.Player.Darts--;
             _shelfDarts.Push(DartKind.Green);
             return DartKind.Green;
         }
-        if (G.Player.GoldenDarts > 0)
+        if (GameManager.Player.GoldenDarts > 0)
         {
-            G.Player.GoldenDarts--;
+            GameManager.Player.GoldenDarts--;
             goldFx.RemoveOne();
             _shelfDarts.Push(DartKind.Gold);
             return DartKind.Gold;
@@ -427,7 +428,7 @@ public class Letters : MonoBehaviour
     void LoadRoundEnd()
     {
         var secs = tableau.ShowUnused();
-        MutableDisposable disposable = new MutableDisposable();
+        SerialDisposable disposable = new SerialDisposable();
         _subscriptions.Add(disposable);
         // The timer is held in the composite so leaving the scene cancels the level load, and it
         // removes itself once finished.
@@ -442,43 +443,43 @@ public class Letters : MonoBehaviour
         int lenPassword = password.LengthQu();
         PrefixState found = _smallDawg.IsPrefix(probe);
         Util.Trace(probe, password + Extensions.Fmt("{0}",
-            (found == PrefixState.Not || found == PrefixState.EndWord) ? "No" : "Yes"));
+            (found == PrefixState.Not || found == PrefixState.Prefix) ? "No" : "Yes"));
 
-        // EndWord is treated as a miss together with Not.
+        // Prefix is treated as a miss together with Not.
         switch (found)
         {
             case PrefixState.Not:
-            case PrefixState.EndWord:
+            case PrefixState.Prefix:
                 FireDarts(false);
                 PadFrom(0, false);
                 break;
 
             case PrefixState.PrefixAndWord:
-            case PrefixState.Prefix:
+            case PrefixState.EndWord:
                 var score = 0;
                 if (probe == password)
                 {
-                    G.Player.GotPassword = true;
+                    GameManager.Player.GotPassword = true;
                     scorePlate.ReconfigureToNextRound();
-                    if (G.Player.HintUsed < 1)
+                    if (GameManager.Player.HintUsed < 1)
                     {
                         if (lenPassword == 6)
                         {
-                            G.Player.Achievement02 = true;
-                            Util.Trace(G.Player.Achievement02, "Ach 02!");
+                            GameManager.Player.Achievement02 = true;
+                            Util.Trace(GameManager.Player.Achievement02, "Ach 02!");
                         }
                         else
                         {
-                            G.Player.Achievement03 = true;
-                            Util.Trace(G.Player.Achievement03, "Ach 03!");
+                            GameManager.Player.Achievement03 = true;
+                            Util.Trace(GameManager.Player.Achievement03, "Ach 03!");
                         }
                     }
                 }
 
                 // ok means it's in the word list and also not previously fired
-                if (!G.Player.SeedDerivations[probe])
+                if (!GameManager.Player.SeedDerivations[probe])
                 {
-                    G.Player.SeedDerivations[probe] = true;
+                    GameManager.Player.SeedDerivations[probe] = true;
                     score = 5*shelfWord.ScrabbleValue();
 
                     if (score > 0)
@@ -497,14 +498,12 @@ public class Letters : MonoBehaviour
                 // do we score?
                 if (score > 0)
                 {
-                    G.Player.GameScore += score;
-                    G.Player.RoundScore += score;
+                    GameManager.Player.GameScore += score;
+                    GameManager.Player.RoundScore += score;
 
-                    // Integer division yields only 0 or 1 here, so this holds only at full round
-                    // score.
-                    if (G.Player.GoldenDartsUsed < 1 && (G.Player.RoundScore/_maxScore) >= 0.9)
+                    if (GameManager.Player.GoldenDartsUsed < 1 && (GameManager.Player.RoundScore/_maxScore) >= 0.9)
                     {
-                        G.Player.Achievement04 = true;
+                        GameManager.Player.Achievement04 = true;
                         Util.Trace("Ach 04", "Bullseye");
                     }
 
@@ -512,21 +511,21 @@ public class Letters : MonoBehaviour
                     if (lenProbe != lenPassword)
                     {
                         // gold levers
-                        if (G.Player.GoldenDarts < 9999)
+                        if (GameManager.Player.GoldenDarts < 9999)
                         {
                             var gain = lenPassword.CalculateGoldDarts(lenProbe);
                             goldFx.AddOne(gain);
-                            G.Player.GoldenDarts += gain;
+                            GameManager.Player.GoldenDarts += gain;
                         }
 
                         // wild goose lever
-                        G.Player.HintAccum += score;
+                        GameManager.Player.HintAccum += score;
                         // Any surplus over the step is dropped when the accumulator resets.
-                        if (G.Player.HintAccum >= _hintStep && G.Player.Hints < 9999)
+                        if (GameManager.Player.HintAccum >= _hintStep && GameManager.Player.Hints < 9999)
                         {
-                            G.Player.Hints++;
+                            GameManager.Player.Hints++;
                             hintFx.AddOne();
-                            G.Player.HintAccum = 0;
+                            GameManager.Player.HintAccum = 0;
                         }
                     }
                 }
@@ -548,7 +547,7 @@ public class Letters : MonoBehaviour
         }
         // Counts firings that used at least one gold dart, not the number of gold darts.
         if (_shelfDarts.Contains(DartKind.Gold))
-            G.Player.GoldenDartsUsed++;
+            GameManager.Player.GoldenDartsUsed++;
         _shelfDarts.Clear();
     }
 
@@ -560,7 +559,7 @@ public class Letters : MonoBehaviour
             if (nodartSound != null)
                 nodartSound.Play();
 
-            if (G.Player.GotPassword) return;
+            if (GameManager.Player.GotPassword) return;
 
             // With no darts left and the password not yet found, the round is lost after two
             // seconds.
@@ -644,7 +643,7 @@ public class Letters : MonoBehaviour
                     break;
 
                 case DartKind.Green:
-                    G.Player.Darts++;
+                    GameManager.Player.Darts++;
                     break;
 
                 default:
@@ -655,7 +654,7 @@ public class Letters : MonoBehaviour
         {
             // reconcile stock returning to shelf
             goldFx.AddOne(goldCount);
-            G.Player.GoldenDarts += goldCount;
+            GameManager.Player.GoldenDarts += goldCount;
         }
     }
 

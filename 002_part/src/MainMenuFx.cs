@@ -1,5 +1,5 @@
 using UnityEngine;
-using System.Disposables;
+using System.Reactive.Disposables;
 
 /// <summary>
 /// All handlers are empty; only the subscription container is created and disposed with the

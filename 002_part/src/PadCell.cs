@@ -1,5 +1,5 @@
 using UnityEngine;
-using System.Disposables;
+using System.Reactive.Disposables;
 
 /// <summary>
 /// Launches a dart from this pad cell toward a shelf cell and keeps the last one so it can be

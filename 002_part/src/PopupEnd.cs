@@ -1,4 +1,4 @@
-using System.Disposables;
+using System.Reactive.Disposables;
 using UnityEngine;
 
 /// <summary>

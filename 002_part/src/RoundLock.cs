@@ -1,5 +1,6 @@
 using System;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Linq;
 using UnityEngine;
 

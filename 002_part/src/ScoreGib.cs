@@ -1,5 +1,6 @@
 using System;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Linq;
 using UnityEngine;
 
@@ -48,7 +49,7 @@ public class ScoreGib : MonoBehaviour
 
     public void SetVars(int score, int gibColor)
     {
-        _color = C.GibColors[gibColor];
+        _color = Rules.GibColors[gibColor];
         SetUv(score);
     }
 
@@ -76,7 +77,7 @@ public class ScoreGib : MonoBehaviour
         _mesh.SetUV(Atlas2.Rects[id]);
 
         // subscribe to animate sprite
-        MutableDisposable disposable = new MutableDisposable();
+        SerialDisposable disposable = new SerialDisposable();
         _subscriptions.Add(disposable);
         var obj = gameObject;
         // Phases run one after another: 0.3 s fade-in, 1 s hold at full alpha, 1 s fade-out, about

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 
 /// <summary>
 /// Shows the player's score, dart and hint counts, plus the level/round line, and slides out the
@@ -47,9 +46,9 @@ public class ScorePlate : MonoBehaviour
 	{
 		// level and round indices are 0-based
 		stats.text = "Level: {0} of {1} / Round: {2} of {3}"
-			.Fmt(1 + G.Player.CurrentLevel(), 12, 1 + G.Player.CurrentRound(), 5);
+			.Fmt(1 + GameManager.Player.CurrentLevel(), 12, 1 + GameManager.Player.CurrentRound(), 5);
 		DoSetText();
-		if(G.Player.GotPassword) // got it
+		if(GameManager.Player.GotPassword) // got it
 			ReconfigureToNextRound();
 	}
 	
@@ -63,24 +62,24 @@ public class ScorePlate : MonoBehaviour
 	{
 		// Uses >= rather than != so the label only moves up; a lower score leaves the old text in
 		// place.
-		if(G.Player.GameScore >= _score)
+		if(GameManager.Player.GameScore >= _score)
 		{
-			_score = (int)G.Player.GameScore;
-			score.text = "{0}: {1}".Fmt(G.Player.ShortName, _score);
+			_score = (int)GameManager.Player.GameScore;
+			score.text = "{0}: {1}".Fmt(GameManager.Player.ShortName, _score);
 		}
-		if((int)G.Player.GoldenDarts != _goldens)
+		if((int)GameManager.Player.GoldenDarts != _goldens)
 		{
-			_goldens = (int)G.Player.GoldenDarts;
+			_goldens = (int)GameManager.Player.GoldenDarts;
 			goldens.text = "{0}".Fmt(_goldens);
 		}
-		if((int)G.Player.Darts != _darts)
+		if((int)GameManager.Player.Darts != _darts)
 		{
-			_darts = (int)G.Player.Darts;
+			_darts = (int)GameManager.Player.Darts;
 			darts.text = "{0}".Fmt(_darts);
 		}
-		if((int)G.Player.Hints != _hints)
+		if((int)GameManager.Player.Hints != _hints)
 		{
-			_hints = (int)G.Player.Hints;
+			_hints = (int)GameManager.Player.Hints;
 			hints.text = "{0}".Fmt(_hints);
 		}
 	}
@@ -93,8 +92,8 @@ public class ScorePlate : MonoBehaviour
 
 		// Each animation owns its own holder so its Finally can remove just that one from the
 		// composite, and disabling the component stops both.
-		var subscription1 = new MutableDisposable();
-		var subscription2 = new MutableDisposable();
+		var subscription1 = new SerialDisposable();
+		var subscription2 = new SerialDisposable();
 		_subscriptions.Add(subscription1);
 		_subscriptions.Add(subscription2);
 

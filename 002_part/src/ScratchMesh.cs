@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 public class ScratchMesh : MonoBehaviour
 {

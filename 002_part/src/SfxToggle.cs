@@ -1,6 +1,4 @@
 using UnityEngine;
-using Yarx;
-using Yarx.Collections;
 
 /// <summary>
 /// Needs a collider for OnMouseDown to fire.
@@ -17,7 +15,7 @@ public class SfxToggle : MonoBehaviour
 		// Takes a per-instance mesh so changing UVs does not affect other objects sharing the
 		// asset.
 		_mesh = transform.GetComponent<MeshFilter>().mesh;
-		if(G.Player != null && G.Player.Mute)
+		if(GameManager.Player != null && GameManager.Player.Mute)
 		{
 			AudioListener.volume = 0;
 			SetLook(spriteMute);
@@ -32,17 +30,17 @@ public class SfxToggle : MonoBehaviour
 	void OnMouseDown ()
 	{
 		// Clicks are ignored until a player exists; volume 0.75 is the unmuted level.
-		if(G.Player != null)
+		if(GameManager.Player != null)
 		{
-			if(G.Player.Mute)
+			if(GameManager.Player.Mute)
 			{
-				G.Player.Mute = false;
+				GameManager.Player.Mute = false;
 				AudioListener.volume = 0.75f;
 				SetLook(spriteOn);
 			}
 			else
 			{
-				G.Player.Mute = true;
+				GameManager.Player.Mute = true;
 				AudioListener.volume = 0;
 				SetLook(spriteMute);
 			}

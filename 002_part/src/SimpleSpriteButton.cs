@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 /// <summary>
 /// Needs a collider for the mouse events to fire.
@@ -31,7 +29,7 @@ public class SimpleSpriteButton : MonoBehaviour
 	void OnMouseDown()
 	{
 		SetLook(down);
-		G.PostButton(button);
+		GameManager.PostButton(button);
 	}
 	
 	void OnMouseEnter()

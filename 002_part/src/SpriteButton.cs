@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 public class SpriteButton : MonoBehaviour
 {
@@ -53,7 +51,7 @@ public class SpriteButton : MonoBehaviour
 		if(!_disabled)
 		{
 			SetLook(down);
-			G.PostButton(button);
+			GameManager.PostButton(button);
 		}
 	}
 	

@@ -1,10 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using System.Disposables;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Linq;
-using Yarx;
-using Yarx.Collections;
 
 /// <summary>
 /// Draws the letter grid and password row as UV quads, four vertices per letter, and reveals or
@@ -75,12 +74,12 @@ public class Tableau : MonoBehaviour
 		{
 			SetParts1(i, PassPointer, true, passParts, false);
 		}
-		foreach(var kv in G.Player.SeedDerivations)
+		foreach(var kv in GameManager.Player.SeedDerivations)
 		{
 			if(kv.Value)
 				SetWord(kv.Key);
 		}
-		var parties = G.Player.PassParts;
+		var parties = GameManager.Player.PassParts;
 		for(int i = 0; i < parties.Length; ++i)
 		{
 			if(parties[i])
@@ -101,7 +100,7 @@ public class Tableau : MonoBehaviour
 		return word == _pass ? PassPointer : Pointers[Array.FindIndex(_allNoPass, x=>x == word)];
 	}
 
-	public void SetHint(int i, bool doHilite)
+	public void SetHint(int i, bool doHilite = true)
 	{
 		SetParts(i, 1, true, PassPointer, _pass);
 		if(doHilite)
@@ -143,18 +142,18 @@ public class Tableau : MonoBehaviour
 	
 	public TimeSpan ShowUnused()
 	{
-		G.Player.GridWasShowed = true;
+		GameManager.Player.GridWasShowed = true;
 		var result = 3.Sec();
 		// Words never found by the player are revealed and tinted; with none it returns zero so
 		// the caller need not wait.
-		var words = G.Player.SeedDerivations.Where(kv=>kv.Value == false).Select(kv=>kv.Key).ToArray();
+		var words = GameManager.Player.SeedDerivations.Where(kv=>kv.Value == false).Select(kv=>kv.Key).ToArray();
 		if(words.Length == 0)
 			return TimeSpan.Zero;
 
 		Mesh mesh = null;
 		// Collects the first vertex of each letter quad; mesh keeps the last word's mesh, so all
 		// words are expected to share one.
-		var pointers = words.Select(w=>Yarx.Collections.Tuple.Create(GetPointer(w), w.Length)).SelectMany(mpl=>{
+		var pointers = words.Select(w=>Tuple.Create(GetPointer(w), w.Length)).SelectMany(mpl=>{
 			mesh = mpl.Item1.Key;
 			var ptr = mpl.Item1.Value;
 			int len = mpl.Item2;
@@ -170,7 +169,7 @@ public class Tableau : MonoBehaviour
 			SetWord(word);
 		
 		var hilite = new Color(0.5f, 1, 0.5f, 1);
-		var subscription = new MutableDisposable();
+		var subscription = new SerialDisposable();
 		_subscriptions.Add(subscription);
 		subscription.Disposable = UnityRx.Animate(RxHost.Instance.Seconds, result)
 			.Select(AnimateRx.Trapezoid)

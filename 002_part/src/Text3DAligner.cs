@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 [RequireComponent(typeof(TextMesh))]
 public class Text3DAligner : MonoBehaviour

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 [RequireComponent(typeof(TextMesh))]
 public class WelcomeBestScore : MonoBehaviour
@@ -33,11 +31,11 @@ public class WelcomeBestScore : MonoBehaviour
 
 	void Update()
 	{
-		if(G.Player != null)
+		if(GameManager.Player != null)
 		{
-			bestScore = G.Player.BestGameScore;
+			bestScore = GameManager.Player.BestGameScore;
 			// Hidden until the best score passes 999; the value is rounded up for display.
-			if(G.Player.BestGameScore <= 999)
+			if(GameManager.Player.BestGameScore <= 999)
 				textMesh.text = string.Empty;
 			else
 				textMesh.text = "Best: {0}".Fmt((int)Math.Ceiling(bestScore));

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 [RequireComponent(typeof(TextMesh))]
 public class WelcomeCurrentScore : MonoBehaviour
@@ -28,12 +26,12 @@ public class WelcomeCurrentScore : MonoBehaviour
 
 	void Update()
 	{
-		if(G.Player != null)
+		if(GameManager.Player != null)
 		{
 			// Rewrites only on change; the fraction is rounded up, so 10.2 shows as 11.
-			if(G.Player.GameScore != gameScore)
+			if(GameManager.Player.GameScore != gameScore)
 			{
-				gameScore = G.Player.GameScore;
+				gameScore = GameManager.Player.GameScore;
 				textMesh.text = "Score: {0}".Fmt((int)Math.Ceiling(gameScore));
 			}
 		}

@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Disposables;
-using Yarx;
-using Yarx.Collections;
+using System.Reactive.Disposables;
 
 [RequireComponent(typeof(TextMesh))]
 public class WelcomeNickname : MonoBehaviour
@@ -30,11 +28,11 @@ public class WelcomeNickname : MonoBehaviour
 
 	void Update()
 	{
-		if(G.Player != null)
+		if(GameManager.Player != null)
 		{
-			if(G.Player.ShortName != nickname)
+			if(GameManager.Player.ShortName != nickname)
 			{
-				nickname = G.Player.ShortName;
+				nickname = GameManager.Player.ShortName;
 				textMesh.text = nickname + "!";
 			}
 		}
