@@ -12,6 +12,14 @@ public class Achievement : MonoBehaviour
     /// </summary>
     public int number = 1;
 
+    /// <summary>
+    /// Back in the menu the scene is built after PreGame refreshed the old one.
+    /// </summary>
+    private void Start()
+    {
+        if (GameManager.Player != null) Refresh();
+    }
+
     public void Refresh()
     {
         var p = GameManager.Player;
