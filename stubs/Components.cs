@@ -256,16 +256,13 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
-	/// <summary>Plays nothing; counts Play calls.</summary>
+	/// <summary>Plays nothing.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1;
 		public float pitch = 1;
-		public int playCount;
-
-		public void Play() { playCount++; }
-		public void Stop() { }
+		public void Play() { }
 	}
 
 	public class AudioListener : Behaviour
@@ -275,13 +272,10 @@ namespace UnityEngine
 		public static float volume { get { return _volume; } set { _volume = value; } }
 	}
 
-	/// <summary>Emits nothing; counts the particles asked for.</summary>
+	/// <summary>Emits nothing.</summary>
 	public class ParticleEmitter : Component
 	{
-		public int emitCount;
-
-		public void Emit() { emitCount++; }
-		public void Emit(int count) { emitCount += count; }
+		public void Emit() { }
 	}
 
 	public class ParticleAnimator : Component
@@ -289,18 +283,10 @@ namespace UnityEngine
 		public Color[] colorAnimation = new Color[0];
 	}
 
-	/// <summary>Animates nothing; keeps the last clip name asked for.</summary>
+	/// <summary>Animates nothing.</summary>
 	public class Animation : Behaviour
 	{
-		public string lastPlayed;
-
-		public void CrossFade(string animation) { lastPlayed = animation; }
-
-		public bool Play(string animation)
-		{
-			lastPlayed = animation;
-			return true;
-		}
+		public void CrossFade(string animation) { }
 	}
 
 	public class TextAsset : Object

@@ -12,23 +12,19 @@ namespace UnityEngine
 	public static class Time
 	{
 		static float _time, _fixed = 0.02f;
-		static int _frames;
 
 		public static float time { get { return _time; } }
 		public static float deltaTime { get { return _fixed; } }
 		public static float fixedDeltaTime { get { return _fixed; } set { _fixed = value; } }
-		public static int frameCount { get { return _frames; } }
 
 		internal static void Advance()
 		{
-			_frames++;
 			_time += _fixed;
 		}
 
 		internal static void Reset()
 		{
 			_time = 0;
-			_frames = 0;
 		}
 	}
 
@@ -54,7 +50,6 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get { return _level; } internal set { _level = value; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsWebPlayer; } }
-		public static bool isWebPlayer { get { return true; } }
 
 		/// <summary>At the end of the frame: destroys the scene (bar DontDestroyOnLoad roots), then runs
 		/// the builder registered with Host.RegisterScene.</summary>
@@ -70,8 +65,6 @@ namespace UnityEngine
 				parts.Add(a is string ? "\"" + a + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture));
 			Debug.Log(string.Format("ExternalCall: {0}({1})", functionName, string.Join(", ", parts.ToArray())));
 		}
-
-		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 
 	/// <summary>Kept in a JSON file so profiles survive a restart; written on every change.</summary>
@@ -138,15 +131,7 @@ namespace UnityEngine
 			if (Prefs.Remove(key)) Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
-
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
 		public static string GetString(string key) { return GetString(key, ""); }
 
@@ -162,14 +147,6 @@ namespace UnityEngine
 		{
 			int v;
 			return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 	}
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -36,9 +35,6 @@ namespace UnityEngine
 		internal static List<GuiItem> drawing = new List<GuiItem>();
 		internal static string pendingButton, typed;
 		internal static bool lastPressFound;
-
-		/// <summary>Rethrow script exceptions instead of logging them (tests).</summary>
-		public static bool ThrowOnError;
 
 		/// <summary>Silence the console output of Debug.Log and friends (Log still keeps them).</summary>
 		public static bool Quiet;
@@ -352,10 +348,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Logs a script's exception as Unity does, or rethrows it when ThrowOnError.</summary>
+		/// <summary>Logs a script's exception as Unity does.</summary>
 		internal static void Fail(Exception e)
 		{
-			if (ThrowOnError) ExceptionDispatchInfo.Capture(e).Throw();
 			Debug.LogError(string.Format("{0}: {1}\n{2}", e.GetType().Name, e.Message, e.StackTrace));
 		}
 
