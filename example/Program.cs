@@ -6,7 +6,7 @@ public static class Program
 {
     /// <summary>
     /// dotnet run --project example [--verbose]: loads "menu", prints the screen, then runs each
-    /// line of standard input (see Commands) until its end.
+    /// line of standard input (see Commands) until its end, then quits as closing the page does.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -17,6 +17,8 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
             Commands.Run(line);
+        Host.Quit();
+        Console.Write(Commands.Errors());
         return 0;
     }
 }

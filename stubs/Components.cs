@@ -254,12 +254,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { }
-
 	/// <summary>Plays nothing.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public float volume = 1;
 		public float pitch = 1;
 		public void Play() { }

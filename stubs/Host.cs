@@ -128,6 +128,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Quits as the engine does: OnApplicationQuit to the running scripts, then every object
+		/// is destroyed, so each script's OnDisable and OnDestroy run.</summary>
+		public static void Quit()
+		{
+			foreach (Component c in _components.ToArray())
+				if (c.started && Runs(c)) Call(c, "OnApplicationQuit");
+			foreach (GameObject g in _objects.ToArray())
+				if (IsLive(g) && ReferenceEquals(g.transform.parentRef, null)) DestroyNow(g);
+			_objects.RemoveAll(IsDead);
+			_components.RemoveAll(IsDead);
+		}
+
 		/// <summary>Frames until that much game time has passed (at least one).</summary>
 		public static void Step(float seconds)
 		{
@@ -240,8 +252,8 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				Type req = rc.m_Type0 == typeof(Collider) ? typeof(BoxCollider) : rc.m_Type0;
-				if (req != null && typeof(Component).IsAssignableFrom(req) && !req.IsAbstract && g.GetComponent(rc.m_Type0) == null)
+				Type req = rc.requiredComponent == typeof(Collider) ? typeof(BoxCollider) : rc.requiredComponent;
+				if (req != null && typeof(Component).IsAssignableFrom(req) && !req.IsAbstract && g.GetComponent(rc.requiredComponent) == null)
 					AddComponent(g, req);
 			}
 			Component c = (Component)Activator.CreateInstance(t, true);

@@ -225,10 +225,14 @@ public class JobTests
         _game.Save(bob);
 
         _game.Play("portal carl", "click Play", "click ToMain");
+        string other = ann.GetSortedDerivations().First(w => w != ann.Seed && w != Word(ann));
+        _game.Play("portal ann", "click Play", Keys(other), "key Return", Keys(ann.Seed.Substring(0, 1)));
         var s = Screens(_game.Play("portal ann", "click Play", "click ToMain", "click ChangeUser",
                                    "button bob", "button OK", "click Play"));
-        Assert.Equal(20, Number(s[2], "text score:"));
+        Assert.Equal(20 + 5 * other.ScrabbleValue(), Number(s[2], "text score:"));
+        Assert.Equal(Rules.StartingDarts - other.LengthQu(), Number(s[2], "text darts:"));
         Assert.Contains(" " + Word(ann) + " ", GameProcess.Grid(s[2]));
+        Assert.Contains(" " + other + " ", GameProcess.Grid(s[2]));
         Assert.Contains("button \"ann\" | button \"bob\" | button \"carl\"", s[4]);
         Assert.Equal(40, Number(s[7], "text score:"));
     }
