@@ -28,7 +28,7 @@ public static class ScreenText
         var words = new StringBuilder();
         foreach (var go in Host.Objects.ToArray())
         {
-            if (!Visible(go)) continue;
+            if (!go.activeInHierarchy) continue;
             var text = go.GetComponent<TextMesh>();
             if (text != null && text.text.NotNullOrEmpty() && (go.renderer == null || go.renderer.enabled) && OnScreen(go.transform.position))
                 sb.AppendFormat("text {0}: {1}\n", go.name, string.Join(" / ",
@@ -47,13 +47,6 @@ public static class ScreenText
         foreach (var row in Rows(glyphs.Where(g => g.Letter != null).ToList()))
             sb.AppendFormat("words {0}: {1}\n", RowName(row.Key), row.Value);
         return sb.Append(words).ToString();
-    }
-
-    static bool Visible(GameObject go)
-    {
-        for (var t = go.transform; t != null; t = t.parent)
-            if (!t.gameObject.active) return false;
-        return true;
     }
 
     /// <summary>Within the 800 x 600 screen, whose centre the camera (Camera2D: a unit a pixel) looks at.</summary>

@@ -134,10 +134,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in _components.ToArray())
 				if (c.started && Runs(c)) Call(c, "OnApplicationQuit");
-			foreach (GameObject g in _objects.ToArray())
-				if (IsLive(g) && ReferenceEquals(g.transform.parentRef, null)) DestroyNow(g);
-			_objects.RemoveAll(IsDead);
-			_components.RemoveAll(IsDead);
+			DestroyRoots(false);
 		}
 
 		/// <summary>Frames until that much game time has passed (at least one).</summary>
@@ -578,6 +575,15 @@ namespace UnityEngine
 			else o.destroyed = true;
 		}
 
+		/// <summary>Destroys every root object with its tree, bar DontDestroyOnLoad roots when keepKept.</summary>
+		static void DestroyRoots(bool keepKept)
+		{
+			foreach (GameObject g in _objects.ToArray())
+				if (Object.Alive(g) && ReferenceEquals(g.transform.parentRef, null) && !(keepKept && g.keep)) DestroyNow(g);
+			_objects.RemoveAll(IsDead);
+			_components.RemoveAll(IsDead);
+		}
+
 		static void Disable(Component c)
 		{
 			if (!c.enabledCalled) return;
@@ -595,10 +601,7 @@ namespace UnityEngine
 				Debug.LogError(string.Format("Level '{0}' couldn't be loaded because it has not been registered", name));
 				return;
 			}
-			foreach (GameObject g in _objects.ToArray())
-				if (Object.Alive(g) && ReferenceEquals(g.transform.parentRef, null) && !g.keep) DestroyNow(g);
-			_objects.RemoveAll(IsDead);
-			_components.RemoveAll(IsDead);
+			DestroyRoots(true);
 			Application.loadedLevelName = name;
 			_building = true;
 			try

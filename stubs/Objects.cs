@@ -118,7 +118,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool activeInHierarchy
+		public bool activeInHierarchy
 		{
 			get
 			{
