@@ -481,15 +481,16 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 							   }
 						   }
 					);
-		// Options, Pause, Credits and Help share one plan. Every way out unpauses, except
-		// MainMenu, which loads the menu scene.
+		// Options, Pause, Credits and Help share one plan. Every way out unpauses; MainMenu also
+		// clears the stacks, because PreGame pushes a fresh layer.
 		var patterns = _gameStates.Where(st => popups.Contains(st)).And(_buttons)
 					.Then((st, bt) =>
 						   {
 							   switch (bt)
 							   {
 								   case MainMenu:
-									   Pop();
+									   GameUnpause();
+									   ClearUIStacks();
 									   Application.LoadLevel("menu");
 									   return GameState.PreGame;
 								   case BackToGame:
