@@ -250,7 +250,7 @@ namespace UnityEngine
 			foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				Type req = rc.requiredComponent == typeof(Collider) ? typeof(BoxCollider) : rc.requiredComponent;
-				if (req != null && typeof(Component).IsAssignableFrom(req) && !req.IsAbstract && g.GetComponent(rc.requiredComponent) == null)
+				if (req != null && g.GetComponent(rc.requiredComponent) == null)
 					AddComponent(g, req);
 			}
 			Component c = (Component)Activator.CreateInstance(t, true);

@@ -7,10 +7,11 @@ public class CombineChildren : MonoBehaviour {
 	public bool generateTriangleStrips = true;
 	public int n = 1;
 
-	/// Combine all children meshes.
+	/// Combine all children meshes, at the first physics step only.
 	void FixedUpdate () {
 		for(int i = 0; i < n; ++i)
 			DoCombine();
+		enabled = false;
 	}
 
 	void DoCombine () {

@@ -107,6 +107,7 @@ public class Dart : MonoBehaviour
 
             transform.rigidbody.useGravity = true;
             float z = transform.eulerAngles.z;
+            if (z > 180) z -= 360;
             // A dart within 2 degrees of zero z is rotated 2 degrees, so velocity and axis differ
             // and the drag below can start it turning.
             if (Mathf.Abs(z) < 2)

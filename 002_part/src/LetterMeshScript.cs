@@ -1,7 +1,7 @@
 using System.Reactive.Disposables;
 using UnityEngine;
 
-[RequireComponent(typeof(Mesh))]
+[RequireComponent(typeof(MeshFilter))]
 public class LetterMeshScript : MonoBehaviour
 {
     private const string Idle = "big/?";

@@ -153,7 +153,7 @@ public class Tableau : MonoBehaviour
 		Mesh mesh = null;
 		// Collects the first vertex of each letter quad; mesh keeps the last word's mesh, so all
 		// words are expected to share one.
-		var pointers = words.Select(w=>Tuple.Create(GetPointer(w), w.Length)).SelectMany(mpl=>{
+		var pointers = words.Select(w=>Tuple.Create(GetPointer(w), DawgUtil.LengthQu(w))).SelectMany(mpl=>{
 			mesh = mpl.Item1.Key;
 			var ptr = mpl.Item1.Value;
 			int len = mpl.Item2;
