@@ -33,12 +33,10 @@ public class EndRoundLevel : MonoBehaviour
         _subscriptions = new CompositeDisposable()
         {
             GameManager.Commands
-            .Where(sb => (GameState)sb.Item1 == GameState.PlayGame)
+            .Where(sb => sb.Item1 == GameState.PlayGame)
             .Subscribe(sb =>
             {
-                string loc = sb.Item2;
-
-                switch (loc)
+                switch (sb.Item2)
                 {
                     case "LoadRound":
                         NextRoundOrWin();
@@ -117,8 +115,7 @@ public class EndRoundLevel : MonoBehaviour
     /// </summary>
     private static void NextRoundOrWin()
     {
-        bool p = GameManager.Player.IsNext();
-        if (p)
+        if (GameManager.Player.IsNext())
         {
             GameManager.Player.NextRound();
             Application.LoadLevel("level");

@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using UnityEngine;
-using UnityEngine;
 using Random = UnityEngine.Random;
 
 using System.Reactive.Joins;
@@ -82,8 +81,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
             // Slot s owns the save keys 2s and 2s+1, so halving a SaveIndex gives its slot. For
             // example, indices 0 and 7 give slots 0 and 3, so slot 1 comes back. With the count
             // under MaxSaves, at least one slot is unused.
-            int freeslot = _saveRange.Except(_players.Select(x => x.SaveIndex / 2)).First();
-            return freeslot;
+            return _saveRange.Except(_players.Select(x => x.SaveIndex / 2)).First();
         }
     }
 
@@ -216,7 +214,6 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 							.Subscribe(
 									d => {
 											kaching.Play();
-											return;
 											}
 									)
 						   );

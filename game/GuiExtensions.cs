@@ -110,8 +110,6 @@ public static class GuiExtensions
 				break;
 		}
 		
-		var pos = new Rect(xpos, ypos, x, y);
-		
-		return pos;
+		return new Rect(xpos, ypos, x, y);
 	}
 }

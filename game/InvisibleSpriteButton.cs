@@ -28,8 +28,7 @@ public class InvisibleSpriteButton : MonoBehaviour
     {
         // Clicks count only while the renderer is shown. A hidden button still receives mouse
         // events but posts nothing.
-        bool enabled = transform.GetComponent<MeshRenderer>().enabled;
-        if (enabled)
+        if (transform.GetComponent<MeshRenderer>().enabled)
         {
             SetLook(down);
             GameManager.PostButton(button);

@@ -176,8 +176,6 @@ public class Letters : MonoBehaviour
             balloons[i].SetColor(rand[i]);
         }
 
-        var fireScript = fire.GetComponent<SpriteButton>();
-
         _subscriptions.Add(
             MonoBehaviourSingleton<RxHost>.Instance.GUIEvents
                 .Where(ev => ev.isKey && ev.type == EventType.KeyUp)
@@ -185,7 +183,7 @@ public class Letters : MonoBehaviour
                     {
                         if (ev.keyCode == KeyCode.Return)
                         {
-                            if (fireScript.IsEnabled())
+                            if (fire.IsEnabled())
                             {
                                 GameManager.PostButton("Fire");
                             }

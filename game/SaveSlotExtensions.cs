@@ -36,8 +36,7 @@ public static class SaveSlotExtensions
 
 	public static int SlotToFirstIndex(this int slot)
 	{
-		var first = slot*2;
-		return first;
+		return slot*2;
 	}
 
 	public static string EvenKey(this int slot)
@@ -56,8 +55,7 @@ public static class SaveSlotExtensions
 		// This swaps the even/odd pair: 4 becomes 5 and 5 becomes 4. For negative odd n, n%2 is
 		// -1, so n is increased instead.
 		var isOdd = n%2 == 1;
-		var result = n + (isOdd ? -1 : 1);
-		return result;
+		return n + (isOdd ? -1 : 1);
 	}
 
 	public static void FlipOdd(this PlayerState player)
