@@ -84,7 +84,7 @@ public class Balloon : MonoBehaviour
                     .Subscribe(
                         t =>
                         {
-                            Util2D.SetTint(_mesh, new Color(1, 1, 1, 0));
+                            Util2D.SetTint(_mesh, clear);
                             emmitter.Emit();
                             popSound.Play();
                         },
@@ -114,6 +114,6 @@ public class Balloon : MonoBehaviour
 
     private void SetLook(string look)
     {
-        Util2D.SetUV(_mesh, Atlas2.Rects[look], 1024);
+        Util2D.SetUV(_mesh, Atlas2.Rects[look], Atlas2.Side);
     }
 }

@@ -62,7 +62,7 @@ public class Dart : MonoBehaviour
         }
         if (s == null) return;
         Mesh mesh = transform.GetComponent<MeshFilter>().mesh;
-        Util2D.SetUV(mesh, Atlas2.Rects[s], 1024);
+        Util2D.SetUV(mesh, Atlas2.Rects[s], Atlas2.Side);
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class InvisibleSpriteButton : MonoBehaviour
     {
         // A missing sprite key is traced and falls back to "$empty", so a bad prefix blanks the
         // button instead of failing the lookup.
-        Util2D.SetUV(_mesh, Atlas2.Rects.GetOrElse(look, () => {Util.Trace(look, "no sprite"); return Atlas2.Rects["$empty"];}), 1024);
+        Util2D.SetUV(_mesh, Atlas2.Rects.GetOrElse(look, () => {Util.Trace(look, "no sprite"); return Atlas2.Rects["$empty"];}), Atlas2.Side);
     }
 
     private void OnMouseDown()

@@ -19,7 +19,7 @@ public class LetterMeshScript : MonoBehaviour
         {
             _letter = value;
             // The value must name an existing "big/" sprite in the atlas.
-            Util2D.SetUV(letterMesh, Atlas2.Rects["big/" + _letter], 1024);
+            Util2D.SetUV(letterMesh, Atlas2.Rects["big/" + _letter], Atlas2.Side);
         }
     }
 
@@ -54,7 +54,7 @@ public class LetterMeshScript : MonoBehaviour
         // instance's copy from that shared mesh, so the copy starts with them.
         Mesh letterMeshSource = child.gameObject.GetComponent<MeshFilter>().sharedMesh;
 
-        Util2D.SetUV(letterMeshSource, Atlas2.Rects[Idle], 1024);
+        Util2D.SetUV(letterMeshSource, Atlas2.Rects[Idle], Atlas2.Side);
 
         letterMesh = child.gameObject.GetComponent<MeshFilter>().mesh;
 

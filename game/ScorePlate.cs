@@ -46,7 +46,7 @@ public class ScorePlate : MonoBehaviour
 	{
 		// level and round indices are 0-based
 		stats.text = "Level: {0} of {1} / Round: {2} of {3}"
-			.Fmt(1 + GameManager.Player.CurrentLevel(), 12, 1 + GameManager.Player.CurrentRound(), 5);
+			.Fmt(1 + GameManager.Player.CurrentLevel(), PlayerState.Levels, 1 + GameManager.Player.CurrentRound(), PlayerState.RoundsPerLevel);
 		DoSetText();
 		if(GameManager.Player.GotPassword) // got it
 			ReconfigureToNextRound();

@@ -33,7 +33,7 @@ public class ScratchMesh : MonoBehaviour
 		});
 		// Atlas is taken as 1024 units square; a rect at x = 256, width 128 gives u from 0.25 to
 		// 0.375.
-		const float unitSize = 1024;
+		const float unitSize = Atlas2.Side;
 		float ux0 = rect.x/unitSize;
 		float ux1 = (rect.width + rect.x)/unitSize;
 		float uy0 = 1 - rect.y/unitSize;
@@ -46,7 +46,7 @@ public class ScratchMesh : MonoBehaviour
 			uvs[2][0].Eqv(ux1) && uvs[2][1].Eqv(uy1)
 			)
 			return; // already set
-		Util2D.SetUV(mesh, rect, 1024);
+		Util2D.SetUV(mesh, rect, Atlas2.Side);
 		Util.Trace(sprite, "set");
 	}
 

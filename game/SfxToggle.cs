@@ -53,6 +53,6 @@ public class SfxToggle : MonoBehaviour
 		{
 			Util.Trace(look, "no sprite");
 			return Atlas2.Rects["$empty"];
-		}), 1024);
+		}), Atlas2.Side);
 	}
 }

@@ -19,7 +19,7 @@ public class SimpleSpriteButton : MonoBehaviour
 		{
 			Util.Trace(look, "no sprite");
 			return Atlas2.Rects["$empty"];
-		}), 1024);
+		}), Atlas2.Side);
 	}
 
 	/// <summary>

@@ -43,7 +43,7 @@ public class SpriteButton : MonoBehaviour
 		{
 			Util.Trace(look, "no sprite");
 			return Atlas2.Rects["$empty"];
-		}), 1024);
+		}), Atlas2.Side);
 	}
 	
 	void OnMouseDown()

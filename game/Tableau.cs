@@ -121,7 +121,7 @@ public class Tableau : MonoBehaviour
 		int ptr = pointer.Value + 4 * partIndex;
 		// Inside the word: the real letter if open, otherwise "?"; past the end: the "0" filler.
 		var rect = partIndex < parts.Count ? open ? atlas[prefix + parts[partIndex]] : atlas[prefix + "?"] : atlas[prefix + "0"];
-		Util2D.SetUV(pointer.Key, rect, 1024, ptr);
+		Util2D.SetUV(pointer.Key, rect, Atlas2.Side, ptr);
 	}
 
 	public void FlashHint(int partIndex, Color color, TimeSpan time)

@@ -9,7 +9,7 @@ public static class Util2D
     /// The quad from firstVertex shows the atlas rect (pixels, y down): vertex 1 is its top left
     /// corner, vertex 2 its bottom right, vertex 0 bottom left and vertex 3 top right.
     /// </summary>
-    public static void SetUV(this Mesh mesh, Rect rect, float side = 1024, int firstVertex = 0)
+    public static void SetUV(this Mesh mesh, Rect rect, float side = Atlas2.Side, int firstVertex = 0)
     {
         float x0 = rect.x / side;
         float x1 = (rect.x + rect.width) / side;
