@@ -333,7 +333,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 								   case "NewGame" :
 									    Push(()=>_popupWindow.OnGUI("NewGame"));
 									    // The new-game confirmation reuses the Quit state, so its
-									    // OK in plan_npopups starts a new game instead of
+									    // OK in plan_quit starts a new game instead of
 									    // quitting.
 									    return GameState.Quit;
 								   default:
@@ -433,7 +433,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 		GameState[] popups = new[] {GameState.Options, GameState.Pause, GameState.Credits, GameState.Help};
 
 		// Buttons this plan doesn't handle during play are forwarded to the game through Commands.
-		Plan<GameState> plan_popups = StateStream(GameState.PlayGame)
+		Plan<GameState> plan_play = StateStream(GameState.PlayGame)
 					.And(_buttons)
 					.Then((st, bt) =>
 						   {
@@ -461,7 +461,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 					);
 
 		// when popups are visible
-		Plan<GameState> plan_npopups = StateStream(GameState.Quit)
+		Plan<GameState> plan_quit = StateStream(GameState.Quit)
 					.And(_buttons)
 					.Then((st, bt) =>
 						   {
@@ -480,7 +480,7 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 					);
 		// Options, Pause, Credits and Help share one plan. Every way out unpauses; MainMenu also
 		// clears the stacks, because PreGame pushes a fresh layer.
-		var patterns = _gameStates.Where(st => popups.Contains(st)).And(_buttons)
+		var plan_popups = _gameStates.Where(st => popups.Contains(st)).And(_buttons)
 					.Then((st, bt) =>
 						   {
 							   switch (bt)
@@ -513,9 +513,9 @@ public class GameManager : MonoBehaviourStaticObject<GameManager>
 								plan_welcome,
 								plan_players,
 								plan_player_delete,
-								patterns,
 								plan_popups,
-								plan_npopups
+								plan_play,
+								plan_quit
 									 );
 
 		// Each state a plan returns is recorded and then fed back into _gameStates, which is what

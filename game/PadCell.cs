@@ -9,7 +9,7 @@ public class PadCell : MonoBehaviour
 {
     CompositeDisposable _subscriptions;
     public GameObject dartPrefab;
-    Dart _s;
+    Dart _loadedDart;
 
     void Awake()
     {
@@ -51,15 +51,15 @@ public class PadCell : MonoBehaviour
         var obj = Instantiate(dartPrefab, start, rot) as GameObject;
         if (obj == null)
             return;
-        _s = obj.GetComponent<Dart>();
-        _s.SetLook(dart);
+        _loadedDart = obj.GetComponent<Dart>();
+        _loadedDart.SetLook(dart);
     }
 
     public void ReleaseDart()
     {
         // Only the most recently loaded dart is tracked; loading again replaces the reference.
-        if (_s != null)
-            _s.KillMe();
-        _s = null;
+        if (_loadedDart != null)
+            _loadedDart.KillMe();
+        _loadedDart = null;
     }
 }

@@ -65,24 +65,24 @@ public class Tableau : MonoBehaviour
 			for(int j = 0; j < 6; ++j)
 			{
 				var ptr = Pointers[i];
-				SetParts1(j, ptr, false, parts, false);
+				SetPart(j, ptr, false, parts, false);
 			}
 		}
 		var passParts = DawgUtil.DeconstructWordQu(pass);
 		// Password row has 7 cells.
 		for(int i = 0; i < 7; ++i)
 		{
-			SetParts1(i, PassPointer, true, passParts, false);
+			SetPart(i, PassPointer, true, passParts, false);
 		}
 		foreach(var kv in GameManager.Player.SeedDerivations)
 		{
 			if(kv.Value)
 				SetWord(kv.Key);
 		}
-		var parties = GameManager.Player.PassParts;
-		for(int i = 0; i < parties.Length; ++i)
+		var hintedParts = GameManager.Player.PassParts;
+		for(int i = 0; i < hintedParts.Length; ++i)
 		{
-			if(parties[i])
+			if(hintedParts[i])
 				SetHint(i, false);
 		}
 	}
@@ -91,7 +91,7 @@ public class Tableau : MonoBehaviour
 	{
 		var parts = DawgUtil.DeconstructWordQu(word);
 		for(int i = partIndex; i < partIndex + count; ++i)
-			SetParts1(i, pointer, pass, parts, true);
+			SetPart(i, pointer, pass, parts, true);
 	}
 
 	KeyValuePair<Mesh, int> GetPointer(string word)
@@ -114,7 +114,7 @@ public class Tableau : MonoBehaviour
 		SetParts(0, len, word == _pass, ptr, word);
 	}
 
-	static void SetParts1(int partIndex, KeyValuePair<Mesh, int> pointer, bool pass, IList<string> parts, bool open)
+	static void SetPart(int partIndex, KeyValuePair<Mesh, int> pointer, bool pass, IList<string> parts, bool open)
 	{
 		var atlas = Atlas2.Rects;
 		string prefix = pass ? "med/" : "sm/";
