@@ -1,4 +1,4 @@
-// The rules that the jobs rest on.
+// The rules that play rests on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

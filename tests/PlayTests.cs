@@ -1,8 +1,8 @@
-// One test a job, played through the example host as a player plays it.
+// What a player does, played through the example host as a player plays it.
 using System.Linq;
 using Xunit;
 
-public class JobTests
+public class PlayTests
 {
     readonly GameProcess _game = new GameProcess();
 
